@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class TalsavelBan : MonoBehaviour
+{
+
+    float MsgStartTime;
+    float MsgRoundTimeLeft;
+
+    // Use this for initialization
+    void Start()
+    {
+        camera.aspect = 1.67F;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        EkranGec();
+    }
+
+    void EkranGec()
+    {
+        MsgRoundTimeLeft = Time.time - MsgStartTime;
+        if (MsgRoundTimeLeft >= 3)
+        {
+            Application.LoadLevel(1);
+            MsgStartTime = Time.time;
+            MsgRoundTimeLeft = 0;
+        }
+    }
+}
