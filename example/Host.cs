@@ -21,10 +21,11 @@ public class Host
     public int Seviye { get; private set; }
     public bool Bitti { get; private set; }
 
-    public Host()
+    public Host(int seviye = 0)
     {
         Application.CikisIstendi = false;
-        SeviyeYukle(0);
+        Time.Sifirla();
+        SeviyeYukle(seviye);
     }
 
     public static void Main()

@@ -86,6 +86,9 @@ namespace UnityEngine
         static Stopwatch saat = Stopwatch.StartNew();
 
         public static float time { get { return (float)saat.Elapsed.TotalSeconds; } }
+
+        // The host starts the clock when the game starts.
+        public static void Sifirla() { saat.Restart(); }
     }
 
     public static class Application
