@@ -100,6 +100,18 @@ public class MasaTests
     }
 
     [Fact]
+    public void AnEmptyMiddleDealsANewRound()
+    {
+        using (Oyun o = new Oyun(turSure: 0.2, robotSure: 0.02))
+        {
+            o.Masa("ali@example.com", "Ali");
+            Assert.Equal("100", Oyun.Yazi("TxtMasaPuan"));
+            // The new round's stake is taken when the game is dealt again.
+            o.Bekle(() => Oyun.Yazi("TxtMasaPuan") == "200", 30);
+        }
+    }
+
+    [Fact]
     public void TilesSnapToAFreeSlotAndGoBackFromATakenOneOrNowhere()
     {
         using (Oyun o = new Oyun())
