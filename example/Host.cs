@@ -33,7 +33,10 @@ public class Host
         Host host = new Host();
         string satir;
         while (!host.Bitti && (satir = Console.ReadLine()) != null)
-            host.Komut(satir);
+        {
+            try { host.Komut(satir); }
+            catch (Exception e) { Console.WriteLine("Bad command: " + e.Message); }
+        }
     }
 
     public void Komut(string satir)

@@ -32,10 +32,7 @@ namespace Sfs2X.Entities.Data
     {
         internal Dictionary<string, object> degerler = new Dictionary<string, object>();
 
-        public static SFSObject NewInstance() { return new SFSObject(); }
-
         public int Size() { return degerler.Count; }
-        public bool ContainsKey(string key) { return degerler.ContainsKey(key); }
 
         public int GetInt(string key) { return (int)degerler[key]; }
         public bool GetBool(string key) { return (bool)degerler[key]; }
