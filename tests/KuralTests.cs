@@ -62,6 +62,8 @@ public class KuralTests
     [InlineData("Sari7 Mavi7 Siyah8", false)]
     [InlineData("Kirmizi3 Mavi4 Kirmizi5", false)]
     [InlineData("Mavi10 Mavi11 Sahte", false)]
+    [InlineData("Mavi1 Okey Mavi7", false)]
+    [InlineData("Sari11 Sari12 Sari1", false)]
     public void GroupsEndTheGameOnlyWhenValid(string gruplar, bool gecerli)
     {
         Host host = new Host(2);

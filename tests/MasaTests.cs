@@ -197,6 +197,19 @@ public class MasaTests
             o.Host.Komut("press MsgPost");
             Assert.Equal("Merhaba", Oyun.Yazi("TxtChatYer/TxtChat1"));
 
+            // Typed on the on-screen keyboard, then closed with Done.
+            o.Host.Komut("press MsgBoxShow");
+            o.Host.Komut("press OpenBoard");
+            TouchScreenKeyboard klavye = (TouchScreenKeyboard)typeof(GameScene)
+                .GetField("keyboard", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .GetValue(Camera.main.GetComponent<GameScene>());
+            klavye.active = true;
+            klavye.text = "Nasilsin";
+            o.Host.Kare();
+            klavye.active = false;
+            o.Host.Komut("press MsgPost");
+            Assert.Equal("Nasilsin", Oyun.Yazi("TxtChatYer/TxtChat1"));
+
             o.Oyuncu("veli@example.com", "wait 4;type NickBox/TxtBox Veli;press NickPost;wait 1;press Oyna;wait 3;" +
                 "type MsgBox/TxtBox Selam;press MsgPost;wait 1");
             o.Bekle(() => Oyun.Yazi("TxtChatYer/TxtChat2") == "Selam", 20);

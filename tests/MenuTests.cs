@@ -12,6 +12,12 @@ public class MenuTests
         Assert.Equal(0, host.Seviye);
         host.Bekle(1);
         Assert.Equal(1, host.Seviye);
+
+        // Loaded again later, the splash still waits its three seconds.
+        UnityEngine.Application.LoadLevel(0);
+        host.Kare();
+        host.Bekle(1);
+        Assert.Equal(0, host.Seviye);
         host.Komut("quit");
     }
 

@@ -10,6 +10,7 @@ public class TalsavelBan : MonoBehaviour
     void Start()
     {
         camera.aspect = 1.67F;
+        MsgStartTime = Time.time;
     }
 
     // Update is called once per frame

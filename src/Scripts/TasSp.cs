@@ -435,10 +435,12 @@ public class TasSp : MonoBehaviour
                     }
                     break;
                 case TouchPhase.Ended:
-                    OnMouseUp();
+                    if (dragging == true)
+                        OnMouseUp();
                     break;
                 case TouchPhase.Canceled:
-                    OnMouseUp();
+                    if (dragging == true)
+                        OnMouseUp();
                     break;
                 case TouchPhase.Moved:
                     if (dragging == true)

@@ -146,7 +146,7 @@ namespace UnityEngine
 
     public enum TouchScreenKeyboardType { Default }
 
-    // No on-screen keyboard: an opened one holds the text it was given.
+    // No on-screen keyboard: none opens (active stays false), and it holds the text it was given.
     public class TouchScreenKeyboard
     {
         public bool active;
@@ -159,9 +159,7 @@ namespace UnityEngine
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
         {
-            TouchScreenKeyboard k = new TouchScreenKeyboard(text, keyboardType, autocorrection, multiline, secure, alert, textPlaceholder);
-            k.active = true;
-            return k;
+            return new TouchScreenKeyboard(text, keyboardType, autocorrection, multiline, secure, alert, textPlaceholder);
         }
     }
 

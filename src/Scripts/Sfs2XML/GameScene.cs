@@ -110,6 +110,9 @@ public class GameScene : MonoBehaviour {
             this.HareketAc();
         }
         this.TasSayi();
+
+        if (keyboard.active)
+            (GameObject.Find("MsgBox").transform.FindChild("TxtBox")).GetComponent<TextBox>().Text = keyboard.text;
     }
 
     // ******************************* Server Rsp ******************************
@@ -988,14 +991,14 @@ public class GameScene : MonoBehaviour {
                         {
                             if (Bir == 1)
                             {
-                                if (ht.Sayi == 13 || OkKontrol == true)
+                                if (ht.Sayi + v1 == 14)
                                     Iki = 2;
                                 else
                                     return false;
                             }
                             else if (ht.Sayi == 1)
                             {
-                                if (Bir == 13 || Bir == 12)
+                                if (Bir + v1 == 14)
                                     Iki = 1;
                                 else
                                     return false;
@@ -1492,6 +1495,7 @@ public class GameScene : MonoBehaviour {
     {
         keyboard.active = false;
         TouchScreenKeyboard yazi = TouchScreenKeyboard.Open(string.Empty, TouchScreenKeyboardType.Default, true, true, false, false, string.Empty);
+        keyboard = yazi;
 
         TextBox B = (GameObject.Find("MsgBox").transform.FindChild("TxtBox")).GetComponent<TextBox>() as TextBox;
         B.Text = yazi.text;
@@ -1596,6 +1600,7 @@ public class GameScene : MonoBehaviour {
 
         if (this.MsgRoundTimeLeft >= 20.0f)
         {
+            UnInitSmart();
             Application.LoadLevel(1);
 
             this.MsgStartTime = Time.time;
