@@ -139,7 +139,7 @@ public class GameScene : MonoBehaviour {
             
             this.MasaPuan = dataObj.GetInt("Puan");
             GameObject TxtMasaPuan = GameObject.Find("TxtMasaPuan");
-            tk2dTextMesh Txt = TxtMasaPuan.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh Txt = TxtMasaPuan.GetComponent<tk2dTextMesh>();
 
             Txt.text = this.MasaPuan.ToString();
             Txt.Commit();
@@ -216,13 +216,13 @@ public class GameScene : MonoBehaviour {
         if (SharedCls.NickName == NickName)
         {
             GameObject TxtNick = GameObject.Find("TxtNick1");
-            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>();
 
             TxtN.text = NickName;
             TxtN.Commit();
 
             GameObject TxtPuan = GameObject.Find("TxtPuan1");
-            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>();
 
             TxtP.text = Puan.ToString();
             TxtP.Commit();
@@ -230,13 +230,13 @@ public class GameScene : MonoBehaviour {
         else if (SagOyuncuNo == OyuncuMasaNo)
         {
             GameObject TxtNick = GameObject.Find("TxtNick2");
-            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>();
 
             TxtN.text = NickName;
             TxtN.Commit();
 
             GameObject TxtPuan = GameObject.Find("TxtPuan2");
-            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>();
 
             TxtP.text = Puan.ToString();
             TxtP.Commit();
@@ -244,13 +244,13 @@ public class GameScene : MonoBehaviour {
         else if (UstOyuncuNo == OyuncuMasaNo)
         {
             GameObject TxtNick = GameObject.Find("TxtNick3");
-            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>();
 
             TxtN.text = NickName;
             TxtN.Commit();
 
             GameObject TxtPuan = GameObject.Find("TxtPuan3");
-            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>();
 
             TxtP.text = Puan.ToString();
             TxtP.Commit();
@@ -258,13 +258,13 @@ public class GameScene : MonoBehaviour {
         else if (SolOyuncuNo == OyuncuMasaNo)
         {
             GameObject TxtNick = GameObject.Find("TxtNick4");
-            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>();
 
             TxtN.text = NickName;
             TxtN.Commit();
 
             GameObject TxtPuan = GameObject.Find("TxtPuan4");
-            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>();
 
             TxtP.text = Puan.ToString();
             TxtP.Commit();
@@ -336,8 +336,7 @@ public class GameScene : MonoBehaviour {
         {
             ISFSObject Dt = data.GetSFSObject(i.ToString());
 
-            TasHash od;
-            od = new TasHash();
+            TasHash od = new TasHash();
             od.Renk = Dt.GetUtfString("Renk");
             od.Sayi = Dt.GetInt("Sayi");
             od.Kat = Dt.GetInt("Kat");
@@ -402,13 +401,13 @@ public class GameScene : MonoBehaviour {
         if (SagOyuncuNo == UserSira)
         {
             GameObject TxtNick = GameObject.Find("TxtNick2");
-            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>();
 
             TxtN.text = "Robot";
             TxtN.Commit();
 
             GameObject TxtPuan = GameObject.Find("TxtPuan2");
-            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>();
 
             TxtP.text = "0";
             TxtP.Commit();
@@ -416,13 +415,13 @@ public class GameScene : MonoBehaviour {
         else if (UstOyuncuNo == UserSira)
         {
             GameObject TxtNick = GameObject.Find("TxtNick3");
-            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>();
 
             TxtN.text = "Robot";
             TxtN.Commit();
 
             GameObject TxtPuan = GameObject.Find("TxtPuan3");
-            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>();
 
             TxtP.text = "0";
             TxtP.Commit();
@@ -430,13 +429,13 @@ public class GameScene : MonoBehaviour {
         else if (SolOyuncuNo == UserSira)
         {
             GameObject TxtNick = GameObject.Find("TxtNick4");
-            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtN = TxtNick.GetComponent<tk2dTextMesh>();
 
             TxtN.text = "Robot";
             TxtN.Commit();
 
             GameObject TxtPuan = GameObject.Find("TxtPuan4");
-            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh TxtP = TxtPuan.GetComponent<tk2dTextMesh>();
 
             TxtP.text = "0";
             TxtP.Commit();
@@ -448,7 +447,7 @@ public class GameScene : MonoBehaviour {
         string Yer = this.MsgYerName(data.GetInt("UserSira"));
 
         GameObject TxtMesaj = (GameObject.Find("TxtChatYer").transform.FindChild(Yer)).gameObject;
-        tk2dTextMesh Txt = TxtMesaj.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        tk2dTextMesh Txt = TxtMesaj.GetComponent<tk2dTextMesh>();
 
         Txt.text = data.GetUtfString("Mesaj");
         Txt.Commit();
@@ -469,13 +468,13 @@ public class GameScene : MonoBehaviour {
         BitisTxt.transform.position = new Vector3(0f, 1f, -100f);
 
         GameObject TxtTebrik = GameObject.Find("TxtTebrik");
-        tk2dTextMesh Tebrik = TxtTebrik.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        tk2dTextMesh Tebrik = TxtTebrik.GetComponent<tk2dTextMesh>();
 
         GameObject TxtKazanan = GameObject.Find("TxtKazanan");
-        tk2dTextMesh Kazanan = TxtKazanan.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        tk2dTextMesh Kazanan = TxtKazanan.GetComponent<tk2dTextMesh>();
 
         GameObject TxtPuan = GameObject.Find("TxtPuan");
-        tk2dTextMesh Puan = TxtPuan.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        tk2dTextMesh Puan = TxtPuan.GetComponent<tk2dTextMesh>();
 
         if (data.GetInt("UserSira") == this.MeMasaNo)
         {
@@ -499,7 +498,7 @@ public class GameScene : MonoBehaviour {
         for (int i = 0; i < TasData.Size(); i++)
         {
             ISFSObject odata = TasData.GetSFSObject(i.ToString());
-            GameObject Y = (((GameObject.Find("OyunBitis").transform.FindChild("YanTasYer")).transform.FindChild("YanYer" + (i + 1))).gameObject as GameObject);
+            GameObject Y = ((GameObject.Find("OyunBitis").transform.FindChild("YanTasYer")).transform.FindChild("YanYer" + (i + 1))).gameObject;
 
             GameObject obj = Instantiate(this.PrTas, new Vector3(Y.transform.position.x, Y.transform.position.y, -2), Quaternion.identity) as GameObject;
             obj.transform.parent = (GameObject.Find("OyunBitis")).transform;
@@ -807,7 +806,7 @@ public class GameScene : MonoBehaviour {
     {
         if (this.IstakaTasSayisi() > 14)
         {
-            GameObject[] objArr = GameObject.FindGameObjectsWithTag(this.TasAtYer) as GameObject[];
+            GameObject[] objArr = GameObject.FindGameObjectsWithTag(this.TasAtYer);
             int tasat = 0;
 
             for (int i = 0; i < objArr.Length; i++)
@@ -931,7 +930,6 @@ public class GameScene : MonoBehaviour {
         {
             int Bir = 0;
             int Iki = 0;
-            bool Son = false;
             bool OkKontrol = false;
 
             for (int i = 0; i < h.Count; i++)
@@ -1127,9 +1125,7 @@ public class GameScene : MonoBehaviour {
         System.Random r = new System.Random();
         int t = r.Next(this.OTasData.Count);
         Thread.Sleep(20);
-        TasHash v = (TasHash)this.OTasData[t];
-   
-        return v;
+        return (TasHash)this.OTasData[t];
     }
 
     // ************************** Sol - Alt - Sag - Üst **************************
@@ -1251,7 +1247,7 @@ public class GameScene : MonoBehaviour {
 
     int IstakaTasSayisi()
     {
-        GameObject[] objArr = GameObject.FindGameObjectsWithTag("Oyuncu") as GameObject[];
+        GameObject[] objArr = GameObject.FindGameObjectsWithTag("Oyuncu");
         return objArr.Length;
     }
 
@@ -1335,7 +1331,7 @@ public class GameScene : MonoBehaviour {
 
     TasSp TasBul(string Renk, int Sayi, int Kat)
     {
-        GameObject[] objArr = GameObject.FindGameObjectsWithTag("Oyuncu") as GameObject[];
+        GameObject[] objArr = GameObject.FindGameObjectsWithTag("Oyuncu");
         for (int i = 0; i < objArr.Length; i++)
         {
             TasSp T = objArr[i].GetComponent<TasSp>();
@@ -1468,12 +1464,12 @@ public class GameScene : MonoBehaviour {
     void MsgPost()
     {
         GameObject Msg = (GameObject.Find("MsgBox").transform.FindChild("TxtBox")).gameObject;
-        TextBox T = Msg.GetComponent<TextBox>() as TextBox;
+        TextBox T = Msg.GetComponent<TextBox>();
 
         if (T.Text != string.Empty)
         {
             GameObject Txt = (GameObject.Find("TxtChatYer").transform.FindChild("TxtChat1")).gameObject;
-            tk2dTextMesh Mesaj = Txt.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+            tk2dTextMesh Mesaj = Txt.GetComponent<tk2dTextMesh>();
             Mesaj.text = T.Text;
             Mesaj.Commit();
 
@@ -1494,11 +1490,10 @@ public class GameScene : MonoBehaviour {
     void OpenBoard()
     {
         keyboard.active = false;
-        TouchScreenKeyboard yazi = TouchScreenKeyboard.Open(string.Empty, TouchScreenKeyboardType.Default, true, true, false, false, string.Empty);
-        keyboard = yazi;
+        keyboard = TouchScreenKeyboard.Open(string.Empty, TouchScreenKeyboardType.Default, true, true, false, false, string.Empty);
 
-        TextBox B = (GameObject.Find("MsgBox").transform.FindChild("TxtBox")).GetComponent<TextBox>() as TextBox;
-        B.Text = yazi.text;
+        TextBox B = (GameObject.Find("MsgBox").transform.FindChild("TxtBox")).GetComponent<TextBox>();
+        B.Text = keyboard.text;
     }
 
     // *************** Loading ******************
@@ -1517,8 +1512,8 @@ public class GameScene : MonoBehaviour {
     // Taş Sayısını Göster
     void TasSayi()
     {
-        GameObject Txt = (GameObject.Find("TxtTasSayi")).gameObject;
-        tk2dTextMesh Sayi = Txt.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        GameObject Txt = GameObject.Find("TxtTasSayi");
+        tk2dTextMesh Sayi = Txt.GetComponent<tk2dTextMesh>();
         Sayi.text = this.MasaTasSayisi.ToString();
         Sayi.Commit();
     }
@@ -1584,7 +1579,7 @@ public class GameScene : MonoBehaviour {
 
     void ClearTasSpTag(string Tag)
     {
-        GameObject[] objArr = GameObject.FindGameObjectsWithTag(Tag) as GameObject[];
+        GameObject[] objArr = GameObject.FindGameObjectsWithTag(Tag);
         for (int i = 0; i < objArr.Length; i++)
             Destroy(objArr[i]);
     }
@@ -1593,8 +1588,8 @@ public class GameScene : MonoBehaviour {
     {
         this.MsgRoundTimeLeft = Time.time - this.MsgStartTime;
 
-        GameObject msgSure = (GameObject.Find("TxtSure")).gameObject;
-        tk2dTextMesh txtSure = msgSure.GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        GameObject msgSure = GameObject.Find("TxtSure");
+        tk2dTextMesh txtSure = msgSure.GetComponent<tk2dTextMesh>();
         txtSure.text = (20 - (int)this.MsgRoundTimeLeft).ToString();
         txtSure.Commit();
 
@@ -1686,7 +1681,7 @@ public class GameScene : MonoBehaviour {
             Ts.Kat = od.Kat;
             Ts.Durum = od.Durum;
             Ts.Okey = od.Okey;
-            Ts.Yer = (Y.transform.name) as string;
+            Ts.Yer = Y.transform.name;
             Ts.dragable = true;
 
             Y.TasObj = obj;
@@ -1727,7 +1722,7 @@ public class GameScene : MonoBehaviour {
     {
         if (this.IstakaTasSayisi() > 14)
         {
-            GameObject[] objArr = GameObject.FindGameObjectsWithTag(this.TasAtYer) as GameObject[];
+            GameObject[] objArr = GameObject.FindGameObjectsWithTag(this.TasAtYer);
             int tasat = 0;
 
             for (int i = 0; i < objArr.Length; i++)

@@ -206,7 +206,7 @@ public class MainScene : MonoBehaviour
         GameObject objNick = GameObject.Find("NickBox");
         objNick.transform.position = new Vector3(0, 0, -2);
 
-        tk2dTextMesh txtNick = objNick.transform.FindChild("TxtStatus").GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        tk2dTextMesh txtNick = objNick.transform.FindChild("TxtStatus").GetComponent<tk2dTextMesh>();
         txtNick.text = TxtStatus;
         txtNick.Commit();
     }
@@ -247,7 +247,7 @@ public class MainScene : MonoBehaviour
         GameObject objNick = GameObject.Find("MsgBox");
         objNick.transform.position = new Vector3(0, 0, -2);
 
-        tk2dTextMesh txtNick = objNick.transform.FindChild("TxtBaslik").GetComponent<tk2dTextMesh>() as tk2dTextMesh;
+        tk2dTextMesh txtNick = objNick.transform.FindChild("TxtBaslik").GetComponent<tk2dTextMesh>();
         txtNick.text = TxtAdmin;
         txtNick.Commit();
     }

@@ -16,7 +16,7 @@ public class TasEngine
     {
         TasHash NewTas;
 
-        for (int i = 0; i < (104); i++)
+        for (int i = 0; i < 104; i++)
         {
             if (i < 13)
             {

@@ -271,7 +271,6 @@ public class TasSp : MonoBehaviour
             return;
         }
 
-        TasAtYer();
         if (TasAtYer())
         {
             EventsAction("TasAtYer", gameObject);
@@ -301,15 +300,10 @@ public class TasSp : MonoBehaviour
         double dWidth = 0.265;
         double dHeight = 0.34;
 
-        double XStart = 0;
-        double YStart = 0;
-        double XEnd = 0;
-        double YEnd = 0;
-
-        XStart = transform.position.x + (dWidth / 2);
-        YStart = transform.position.y + (dHeight / 2);
-        XEnd = transform.position.x - (dWidth / 2);
-        YEnd = transform.position.y - (dHeight / 2);
+        double XStart = transform.position.x + (dWidth / 2);
+        double YStart = transform.position.y + (dHeight / 2);
+        double XEnd = transform.position.x - (dWidth / 2);
+        double YEnd = transform.position.y - (dHeight / 2);
 
         TasSp oTasSp = GameObject.Find("BosTas1").GetComponent<TasSp>();
 
@@ -342,7 +336,7 @@ public class TasSp : MonoBehaviour
         if (dragable)
         {
             dragging = true;
-            Vector3 screenPos; screenPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            Vector3 screenPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             transform.position = new Vector3(screenPos.x, screenPos.y, transform.position.z);
         }
     }

@@ -95,7 +95,6 @@ namespace UnityEngine
             return null;
         }
 
-        public GameObject gameObject { get { return this; } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
         // Finds an object by name, or by a path of names from a root ("NickBox/TxtBox").
