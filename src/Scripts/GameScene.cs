@@ -646,7 +646,7 @@ public class GameScene : MonoBehaviour {
             this.GETasAt((GameObject)obj);
         else if (param == "TasYanCek")
             this.GEYanTasCek((GameObject)obj);
-        else if (param == "OyunBittis")
+        else if (param == "OyunBitis")
             this.GEOyunBitis((GameObject)obj);
     }
 
@@ -682,7 +682,7 @@ public class GameScene : MonoBehaviour {
             GObj.transform.localScale = new Vector3(1.02f, 1.02f, 1f);
             GObj.transform.position = new Vector3(B.transform.position.x, B.transform.position.y, GObj.transform.position.z);
 
-            int sra = 0;
+            int sira = 0;
             SFSObject TasObj = new SFSObject();
             SFSObject BitisObj = new SFSObject();
 
@@ -703,8 +703,8 @@ public class GameScene : MonoBehaviour {
                 TObj.PutBool("Okey", t.Okey);
                 TObj.PutInt("Grup", t.Group);
 
-                TasObj.PutSFSObject(sra.ToString(), TObj);
-                sra++;
+                TasObj.PutSFSObject(sira.ToString(), TObj);
+                sira++;
             }
 
             BitisObj.PutSFSObject("TasData", TasObj);
@@ -928,8 +928,8 @@ public class GameScene : MonoBehaviour {
 
         if (BirRenk == true)
         {
-            int Bir = 0;
-            int Iki = 0;
+            int OncekiSayi = 0;
+            int Yon = 0;
             bool OkKontrol = false;
 
             for (int i = 0; i < h.Count; i++)
@@ -963,7 +963,7 @@ public class GameScene : MonoBehaviour {
                 TasHash ht = (TasHash)h[i];
                 if (ht.Okey == false)
                 {
-                    if (Bir != 0)
+                    if (OncekiSayi != 0)
                     {
                         int v1 = 0;
                         if (OkKontrol == false)
@@ -971,33 +971,33 @@ public class GameScene : MonoBehaviour {
                         else
                             v1 = 2;
 
-                        if (Bir + v1 == ht.Sayi)
+                        if (OncekiSayi + v1 == ht.Sayi)
                         {
-                            if (Iki == 2)
+                            if (Yon == 2)
                                 return false;
 
-                            Iki = 1;
+                            Yon = 1;
                         }
-                        else if (Bir - v1 == ht.Sayi)
+                        else if (OncekiSayi - v1 == ht.Sayi)
                         {
-                            if (Iki == 1)
+                            if (Yon == 1)
                                 return false;
 
-                            Iki = 2;
+                            Yon = 2;
                         }
                         else
                         {
-                            if (Bir == 1)
+                            if (OncekiSayi == 1)
                             {
                                 if (ht.Sayi + v1 == 14)
-                                    Iki = 2;
+                                    Yon = 2;
                                 else
                                     return false;
                             }
                             else if (ht.Sayi == 1)
                             {
-                                if (Bir + v1 == 14)
-                                    Iki = 1;
+                                if (OncekiSayi + v1 == 14)
+                                    Yon = 1;
                                 else
                                     return false;
                             }
@@ -1008,7 +1008,7 @@ public class GameScene : MonoBehaviour {
                         }
                     }
 
-                    Bir = ht.Sayi;
+                    OncekiSayi = ht.Sayi;
                     OkKontrol = false;
                 }
                 else

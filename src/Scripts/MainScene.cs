@@ -49,7 +49,7 @@ public class MainScene : MonoBehaviour
     }
 
 
-    #region SunusFox_Fonsiyonlar
+    #region SmartFox_Fonksiyonlar
     /// <summary>
     /// SFx teki metodları ekler
     /// </summary>
@@ -136,8 +136,8 @@ public class MainScene : MonoBehaviour
 
     void HideLoading()
     {
-        GameObject objMail = GameObject.Find("Loading");
-        objMail.transform.position = new Vector3(-12, 0, -5);
+        GameObject objLoading = GameObject.Find("Loading");
+        objLoading.transform.position = new Vector3(-12, 0, -5);
     }
 
     void OnLogin(BaseEvent evt)
@@ -244,18 +244,18 @@ public class MainScene : MonoBehaviour
 
     void MsgShow()
     {
-        GameObject objNick = GameObject.Find("MsgBox");
-        objNick.transform.position = new Vector3(0, 0, -2);
+        GameObject objMsg = GameObject.Find("MsgBox");
+        objMsg.transform.position = new Vector3(0, 0, -2);
 
-        tk2dTextMesh txtNick = objNick.transform.FindChild("TxtBaslik").GetComponent<tk2dTextMesh>();
-        txtNick.text = TxtAdmin;
-        txtNick.Commit();
+        tk2dTextMesh txtBaslik = objMsg.transform.FindChild("TxtBaslik").GetComponent<tk2dTextMesh>();
+        txtBaslik.text = TxtAdmin;
+        txtBaslik.Commit();
     }
 
     void MsgHide()
     {
-        GameObject objNick = GameObject.Find("MsgBox");
-        objNick.transform.position = new Vector3(-12, 0, -2);
+        GameObject objMsg = GameObject.Find("MsgBox");
+        objMsg.transform.position = new Vector3(-12, 0, -2);
     }
 
     #endregion

@@ -32,7 +32,7 @@ public class SkorScene : MonoBehaviour
         SharedCls.SmFox.Disconnect();
     }
 
-    #region SunusFox_Fonsiyonlar
+    #region SmartFox_Fonksiyonlar
     /// <summary>
     /// SFx teki metodları ekler
     /// </summary>

@@ -139,11 +139,11 @@ public class TasEngine
     public TasHash RasgeleTas(int pDurum)
     {
         System.Random rnd = new System.Random();
-        Hashtable Tasdk = getDurum(0);
+        Hashtable OrtaTaslar = getDurum(0);
 
-        int r = rnd.Next(Tasdk.Count - 1);
+        int r = rnd.Next(OrtaTaslar.Count - 1);
         System.Threading.Thread.Sleep(20);
-        TasHash oTas = (TasHash)Tasdk[r];
+        TasHash oTas = (TasHash)OrtaTaslar[r];
         oTas.Durum = pDurum;
         int oKey = getKey(oTas);
         ChangeHash(oKey, oTas);
@@ -167,17 +167,17 @@ public class TasEngine
     public void OkeyBelirle()
     {
         System.Random rnd = new System.Random();
-        Hashtable Tasdk = getDurum(0);
-        for (int i = 0; i < Tasdk.Count; i++)
+        Hashtable OrtaTaslar = getDurum(0);
+        for (int i = 0; i < OrtaTaslar.Count; i++)
         {
-            TasHash oT = (TasHash)Tasdk[i];
+            TasHash oT = (TasHash)OrtaTaslar[i];
             if (oT.Renk == "Sahte")
             {
-                Tasdk.Remove(i);
+                OrtaTaslar.Remove(i);
             }
         }
-        int r = rnd.Next(Tasdk.Count - 1);
-        TasHash oTas = (TasHash)Tasdk[r];
+        int r = rnd.Next(OrtaTaslar.Count - 1);
+        TasHash oTas = (TasHash)OrtaTaslar[r];
         oTas.Durum = 9;
         oTas.Gosterge = true;
         int oKey = getKey(oTas);
@@ -185,7 +185,7 @@ public class TasEngine
 
         for (int i = 0; i < 104; i++)
         {
-            TasHash obTas = (TasHash)Tasdk[i];
+            TasHash obTas = (TasHash)OrtaTaslar[i];
             if (obTas.Renk == oTas.Renk)
             {
                 if (oTas.Sayi == 13)
@@ -247,9 +247,9 @@ public class TasEngine
 
     public void setDurum(TasHash pTas, int pDurum)
     {
-        TasHash Taspx = (TasHash)TasData[getKey(pTas)];
-        Taspx.Durum = pDurum;
-        ChangeHash(getKey(pTas), Taspx);
+        TasHash oTas = (TasHash)TasData[getKey(pTas)];
+        oTas.Durum = pDurum;
+        ChangeHash(getKey(pTas), oTas);
     }
 
     public TasHash getYanTas(int pDurum, int Sira)

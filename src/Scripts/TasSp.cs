@@ -267,7 +267,7 @@ public class TasSp : MonoBehaviour
 
         if (OyunBitisYer())
         {
-            EventsAction("OyunBittis", gameObject);
+            EventsAction("OyunBitis", gameObject);
             return;
         }
 
@@ -345,30 +345,30 @@ public class TasSp : MonoBehaviour
     {
         for (int i = 1; i < 21; i++)
         {
-            TasYer oTaspo = GameObject.Find("Yer" + i).GetComponent<TasYer>();
-            if (transform.position.x < oTaspo.XStart)
+            TasYer oTasYer = GameObject.Find("Yer" + i).GetComponent<TasYer>();
+            if (transform.position.x < oTasYer.XStart)
             {
-                if (transform.position.x > oTaspo.XEnd)
+                if (transform.position.x > oTasYer.XEnd)
                 {
-                    if (transform.position.y < oTaspo.YStart)
+                    if (transform.position.y < oTasYer.YStart)
                     {
-                        if (transform.position.y > oTaspo.YEnd)
+                        if (transform.position.y > oTasYer.YEnd)
                         {
-                            if (oTaspo.TasObj == null)
+                            if (oTasYer.TasObj == null)
                             {
                                 if (Yer != string.Empty)
                                 {
-                                    TasYer OldTaspo = GameObject.Find(Yer).GetComponent<TasYer>();
-                                    OldTaspo.TasObj = null;
+                                    TasYer OldTasYer = GameObject.Find(Yer).GetComponent<TasYer>();
+                                    OldTasYer.TasObj = null;
                                 }
-                                oTaspo.TasObj = gameObject;
-                                Yer = oTaspo.transform.name;
-                                transform.position = new Vector3(oTaspo.transform.position.x, oTaspo.transform.position.y, transform.position.z);
+                                oTasYer.TasObj = gameObject;
+                                Yer = oTasYer.transform.name;
+                                transform.position = new Vector3(oTasYer.transform.position.x, oTasYer.transform.position.y, transform.position.z);
                             }
                             else
                             {
-                                TasYer OldTaspo = GameObject.Find(Yer).GetComponent<TasYer>();
-                                transform.position = new Vector3(OldTaspo.transform.position.x, OldTaspo.transform.position.y, transform.position.z);
+                                TasYer OldTasYer = GameObject.Find(Yer).GetComponent<TasYer>();
+                                transform.position = new Vector3(OldTasYer.transform.position.x, OldTasYer.transform.position.y, transform.position.z);
                             }
                             return;
                         }
@@ -376,23 +376,23 @@ public class TasSp : MonoBehaviour
                 }
             }
         }
-        TasYer oldTaspo = GameObject.Find(Yer).GetComponent<TasYer>();
-        transform.position = new Vector3(oldTaspo.transform.position.x, oldTaspo.transform.position.y, transform.position.z);
+        TasYer oldTasYer = GameObject.Find(Yer).GetComponent<TasYer>();
+        transform.position = new Vector3(oldTasYer.transform.position.x, oldTasYer.transform.position.y, transform.position.z);
     }
 
     bool TasAtYer()
     {
         string TasAtYer = Camera.mainCamera.GetComponent<GameScene>().TasAtYer;
-        TasYer oTaspo = GameObject.Find(TasAtYer).GetComponent<TasYer>();
+        TasYer oTasYer = GameObject.Find(TasAtYer).GetComponent<TasYer>();
         if (name != "BosTas1" && tag != "TasAt8")
         {
-            if (transform.position.x < oTaspo.XStart)
+            if (transform.position.x < oTasYer.XStart)
             {
-                if (transform.position.x > oTaspo.XEnd)
+                if (transform.position.x > oTasYer.XEnd)
                 {
-                    if (transform.position.y < oTaspo.YStart)
+                    if (transform.position.y < oTasYer.YStart)
                     {
-                        if (transform.position.y > oTaspo.YEnd && oTaspo.TasObj == null)
+                        if (transform.position.y > oTasYer.YEnd && oTasYer.TasObj == null)
                         {
                             return true;
                         }
