@@ -45,6 +45,17 @@ public class KuralTests
         Assert.Equal(2, okeyler.Length);
         Assert.All(okeyler, t => Assert.Equal(g.Renk, t.Renk));
         Assert.All(okeyler, t => Assert.Equal(g.Sayi == 13 ? 1 : g.Sayi + 1, t.Sayi));
+
+        // With two tiles left in the pool, draws reach both.
+        foreach (TasHash t in tas.getDurum(0).Values.Cast<TasHash>().Skip(2).ToArray()) tas.setDurum(t, 5);
+        System.Collections.Generic.HashSet<string> cekilen = new System.Collections.Generic.HashSet<string>();
+        for (int i = 0; i < 20; i++)
+        {
+            TasHash t = tas.RasgeleTas(1);
+            cekilen.Add(t.Renk + t.Sayi + "-" + t.Kat);
+            tas.setDurum(t, 0);
+        }
+        Assert.Equal(2, cekilen.Count);
     }
 
     // Groups on the rack, "|" between them, with the indicator Kirmizi12 (okey Kirmizi13).

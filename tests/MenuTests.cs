@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 public class MenuTests
@@ -95,6 +96,9 @@ public class MenuTests
             Assert.Equal("veli@example.com", UnityEngine.PlayerPrefs.GetString("Email"));
             o.Bekle(() => Oyun.Ekranda("NickBox"));
             Assert.Equal("veli@example.com", SharedCls.Email);
+            // The first connection is closed, not left open beside the new one.
+            o.Bekle(() => System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections()
+                .Count(c => c.RemoteEndPoint.Port == o.Sunucu.Port && c.State == System.Net.NetworkInformation.TcpState.Established) == 1);
         }
     }
 

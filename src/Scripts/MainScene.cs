@@ -191,6 +191,7 @@ public class MainScene : MonoBehaviour
             SharedCls.Email = txt.Text;
             PlayerPrefs.SetString("Email", txt.Text);
 
+            SharedCls.SmFox.Disconnect();
             StartFox();
         }
         else

@@ -141,7 +141,7 @@ public class TasEngine
         System.Random rnd = new System.Random();
         Hashtable OrtaTaslar = getDurum(0);
 
-        int r = rnd.Next(OrtaTaslar.Count - 1);
+        int r = rnd.Next(OrtaTaslar.Count);
         System.Threading.Thread.Sleep(20);
         TasHash oTas = (TasHash)OrtaTaslar[r];
         oTas.Durum = pDurum;
@@ -168,7 +168,7 @@ public class TasEngine
     {
         System.Random rnd = new System.Random();
         Hashtable OrtaTaslar = getDurum(0);
-        for (int i = 0; i < OrtaTaslar.Count; i++)
+        for (int i = 0; i < TasData.Count; i++)
         {
             TasHash oT = (TasHash)OrtaTaslar[i];
             if (oT.Renk == "Sahte")
@@ -176,7 +176,7 @@ public class TasEngine
                 OrtaTaslar.Remove(i);
             }
         }
-        int r = rnd.Next(OrtaTaslar.Count - 1);
+        int r = rnd.Next(OrtaTaslar.Count);
         TasHash oTas = (TasHash)OrtaTaslar[r];
         oTas.Durum = 9;
         oTas.Gosterge = true;
